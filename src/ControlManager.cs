@@ -79,6 +79,7 @@ public class ControlManager : MonoBehaviour {
 	public void ResetGame() {
 		DataManager.Instance.Initialize();
 		DrawBoard();
+		GameObject.Find("OverBox").transform.localPosition = new Vector3(0f, 0f, 10f);
 	}
 
 	public void LoadAuto() {
@@ -89,6 +90,10 @@ public class ControlManager : MonoBehaviour {
 	public void LoadSlot() {
 		DataManager.Instance.LoadSlot();
 		DrawBoard();
+	}
+
+	public void SaveSlot() {
+		DataManager.Instance.SaveSlot();
 	}
 
 	/// <summary>

@@ -109,4 +109,8 @@ namespace Framework.Gui2D
 			}
 		}
 	}
+
+	public enum ButtonStatus {
+		Normal, Pressed, Disable,
+	}
 }
