@@ -16,7 +16,6 @@ public class PlayTests
 		Assert.Equal (5, Count (char.IsUpper));
 		Assert.Equal (3, Count (char.IsLower));
 		Assert.Matches ("next [A-Z] [A-Z] [A-Z] ", Example.Render ());
-		Tap (1, 1);
 		string[] board = Board ();
 		Start (Folder);
 		Assert.Equal (board, Board ());
