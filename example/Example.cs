@@ -44,8 +44,9 @@ public static class Example
 		Part<AudioManager> ("AudioManager", null, Vector3.zero, null);
 		Part<AdsManager> ("AdsManager", null, Vector3.zero, null);
 		Part<StartAppBackPlugin> ("StartAppBackPlugin", null, Vector3.zero, null);
-		Part<ImageUV> ("Background", gui, new Vector3 (0, 0, 1), null).imageZoneInfo = panel;
-		AutoPadding padding = GameObject.Find ("Background").AddComponent<AutoPadding> ();
+		ImageUV background = Part<ImageUV> ("Background", gui, new Vector3 (0, 0, 1), null);
+		background.imageZoneInfo = panel;
+		AutoPadding padding = background.gameObject.AddComponent<AutoPadding> ();
 		padding.LookTop = padding.LookRight = padding.LookBottom = padding.LookLeft = true;
 
 		ControlManager control = Part<ControlManager> ("GameManager", null, Vector3.zero, null);
@@ -56,8 +57,9 @@ public static class Example
 		control.NextInfo = new GameObject ("NextInfo");
 		control.NextInfo.transform.localScale = new Vector3 (3.9f, 1.2f, 1);
 		for (int idx = 1; idx <= 3; idx++) {
-			Part<ImageUV> ("SB" + idx, balls, new Vector3 ((idx - 2) * 0.25f, 0, -0.01f), control.NextInfo).imageZoneInfo = UVAssistant.Instance.GetEmptyZone ();
-			GameObject.Find ("SB" + idx).transform.localScale = new Vector3 (0.2f, 0.7f, 1);
+			ImageUV slot = Part<ImageUV> ("SB" + idx, balls, new Vector3 ((idx - 2) * 0.25f, 0, -0.01f), control.NextInfo);
+			slot.imageZoneInfo = UVAssistant.Instance.GetEmptyZone ();
+			slot.transform.localScale = new Vector3 (0.2f, 0.7f, 1);
 		}
 		control.NewBtn = Button ("NewBtn", gui, "ResetGame");
 		control.SaveBtn = Button ("SaveBtn", gui, "SaveSlot");
@@ -67,8 +69,9 @@ public static class Example
 		undo.OnImageZone = new ImageZone (0, 64, 64, 32);
 		undo.OffImageZone = new ImageZone (64, 64, 64, 32);
 		control.UndoBtn = undo.gameObject;
-		control.BoardBG = Part<ImageUV> ("BoardBG", gui, new Vector3 (0, 0, 0.02f), null).gameObject;
-		control.BoardBG.GetComponent<ImageUV> ().imageZoneInfo = panel;
+		ImageUV board = Part<ImageUV> ("BoardBG", gui, new Vector3 (0, 0, 0.02f), null);
+		board.imageZoneInfo = panel;
+		control.BoardBG = board.gameObject;
 		PatternUV cells = Part<PatternUV> ("CellBG", gui, new Vector3 (0, 0, 0.01f), null);
 		cells.patternZoneInfo = new ImageZone (128, 128, 32, 32);
 		cells.patternSize = new Vector2 (9, 9);
@@ -78,8 +81,9 @@ public static class Example
 		overBox.imageZoneInfo = panel;
 		overBox.transform.localScale = new Vector3 (9, 9, 1);
 		Text ("Message", gui, overBox.gameObject).transform.localScale = new Vector3 (1, 0.1f, 1);
-		Part<ImageUV> ("ExitBox", gui, new Vector3 (0, 0, 10), null).imageZoneInfo = panel;
-		GameObject.Find ("ExitBox").transform.localScale = new Vector3 (8, 4, 1);
+		ImageUV exitBox = Part<ImageUV> ("ExitBox", gui, new Vector3 (0, 0, 10), null);
+		exitBox.imageZoneInfo = panel;
+		exitBox.transform.localScale = new Vector3 (8, 4, 1);
 
 		control.pBall = Part<NodeCtrl> ("pBall", balls, Vector3.zero, null).gameObject;
 		Host.Prefab (control.pBall);
