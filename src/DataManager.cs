@@ -107,6 +107,7 @@ public class DataManager {
 			}
 		}
 		nodes.AddRange(AddBalls(3, BallSize.Small));
+		SaveAuto();
 		return nodes;
 	}
 
@@ -132,8 +133,8 @@ public class DataManager {
 		if (removed.Count > 0) {
 			Data.PlayScore += removed.Count;
 			Data.CBList.Clear();
+			SaveAuto();
 		}
-		SaveAuto();
 		return removed.Count > 0;
 	}
 
