@@ -28,7 +28,7 @@ public class NodeCtrl : MonoBehaviour {
 	
 	public void DrawUI() {
 		// sharedMaterial is read only to compute UV rectangles for the atlas; each draw builds a
-		// new mesh.
+		// new mesh in place of the last.
 		Material m = renderer.sharedMaterial;
 		if (m == null) {
 			Debug.Log("ERR: Chua thiet lap vat lieu cho doi tuong");
@@ -53,7 +53,11 @@ public class NodeCtrl : MonoBehaviour {
 		DrawUI();
 	}
 	
+	/// <summary>
+	/// A new quad for the cell; every caller puts it on the filter, so the mesh there is destroyed.
+	/// </summary>
 	Mesh GetMesh() {
+		Destroy(gameObject.GetComponent<MeshFilter>().mesh);
 		Mesh mesh = new Mesh();
 		mesh.Clear();
 		// Small balls use a smaller quad; Empty and Big share the full-cell size.
@@ -153,6 +157,10 @@ public class NodeCtrl : MonoBehaviour {
 		
 		yield return new WaitForSeconds(delay);
 		DrawUI();
+	}
+	
+	void OnDestroy() {
+		Destroy(gameObject.GetComponent<MeshFilter>().mesh);
 	}
 	
 	public void OnTouchDown(Vector3 touchPos) {

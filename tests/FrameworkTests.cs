@@ -49,6 +49,7 @@ public class FrameworkTests
 	public void TextUVReadsItsFontFileAndLaysOutText ()
 	{
 		TextUV text = Part<TextUV> ();
+		text.GetComponent<Renderer> ().sharedMaterial.mainTexture = new Texture2D (256, 512);
 		text.FileConfig = (TextAsset)Resources.Load ("fontuv");
 		text.InitConfig ();
 		text.transform.localScale = new Vector3 (1, 2, 1);
@@ -61,6 +62,10 @@ public class FrameworkTests
 		text.Alignment = TextAlign.Left;
 		text.SetText ("10:00");
 		Assert.Equal (1f, text.transform.position.x, 4);
+		text.Alignment = TextAlign.Center;
+		text.SetText ("1?2");
+		Assert.Equal (2f, text.transform.localScale.x, 4);
+		Assert.Equal (32f / 256, text.GetComponent<MeshFilter> ().mesh.uv[8].x, 4);
 	}
 
 	[Fact]
@@ -100,6 +105,7 @@ public class FrameworkTests
 	public void ButtonAndToggleStatesFollowTouches ()
 	{
 		ButtonUV button = Part<ButtonUV> ();
+		button.NormalImageZone = new ImageZone (0, 0, 64, 32);
 		button.PressedImageZone = new ImageZone (64, 0, 64, 32);
 		button.State = ButtonStatus.Disable;
 		button.OnTouchDown (Vector3.zero);
@@ -110,8 +116,9 @@ public class FrameworkTests
 		Assert.Equal (ButtonStatus.Normal, button.State);
 		button.IsTouchTrigger = true;
 		button.OnTouchDown (Vector3.zero);
-		button.DrawUI ();
 		Assert.Equal (0.25f, UVs (button)[0].x, 4);
+		button.OnTouchUp (Vector3.zero);
+		Assert.Equal (0f, UVs (button)[0].x, 4);
 
 		ToggleUV toggle = Part<ToggleUV> ();
 		toggle.OnImageZone = new ImageZone (0, 0, 64, 32);

@@ -27,9 +27,17 @@ public class PlayTests
 		Set ("R........", "G........", EMPTY, EMPTY, EMPTY, EMPTY, EMPTY, EMPTY, EMPTY);
 		Tap (1, 9);
 		Assert.Equal ("R*", Cell (1, 9));
+		// Each bounce frame's mesh is destroyed when the next replaces it, the last with the ball.
+		MeshFilter filter = GameObject.Find (Node (1, 9).ObjectId).GetComponent<MeshFilter> ();
+		Mesh frame = filter.mesh;
+		Run ("wait 1");
+		Assert.True (frame == null && filter.mesh != null);
 		Tap (1, 8);
 		Assert.Equal ("R ", Cell (1, 9));
 		Assert.Equal ("G*", Cell (1, 8));
+		frame = filter.mesh;
+		Set (EMPTY, EMPTY, EMPTY, EMPTY, EMPTY, EMPTY, EMPTY, EMPTY, EMPTY);
+		Assert.True (frame == null);
 	}
 
 	[Fact]

@@ -42,14 +42,24 @@ namespace UnityEngine
 			return copy;
 		}
 
-		/// <summary>The object leaves the scene at once and its coroutines end.</summary>
+		/// <summary>
+		/// A game object leaves the scene at once, OnDestroy runs and its coroutines end; anything
+		/// else, such as a mesh, is only marked destroyed.
+		/// </summary>
 		public static void Destroy (Object obj)
 		{
-			GameObject go = (GameObject)obj;
+			GameObject go = obj as GameObject;
+			if ((object)go == null) {
+				if ((object)obj != null) {
+					obj.destroyed = true;
+				}
+				return;
+			}
 			Host.scene.Remove (go);
 			go.destroyed = true;
 			foreach (Component component in go.components) {
 				component.destroyed = true;
+				Host.Call (component, "OnDestroy", null);
 			}
 			Host.routines.RemoveAll (r => r.owner.destroyed);
 		}

@@ -71,6 +71,7 @@ namespace Framework.Gui2D
 			// Uses the material's main texture size; an unmapped zone yields null UVs.
 			mesh.uv = saveImageZone.getUVPoints (mat);
 			// update content.
+			Destroy (gameObject.GetComponent<MeshFilter> ().mesh);
 			gameObject.GetComponent<MeshFilter> ().mesh = mesh;
 		}
 
@@ -84,6 +85,7 @@ namespace Framework.Gui2D
 			// Disabled buttons and non-trigger buttons ignore touches.
 			if (State != ButtonStatus.Disable && IsTouchTrigger) {
 				State = ButtonStatus.Pressed;
+				DrawUI ();
 			}
 		}
 
@@ -95,6 +97,7 @@ namespace Framework.Gui2D
 		{
 			if (State != ButtonStatus.Disable && IsTouchTrigger) {
 				State = ButtonStatus.Normal;
+				DrawUI ();
 			}
 		}
 
@@ -106,6 +109,7 @@ namespace Framework.Gui2D
 		{
 			if (State != ButtonStatus.Disable && IsTouchTrigger) {
 				State = ButtonStatus.Normal;
+				DrawUI ();
 			}
 		}
 	}

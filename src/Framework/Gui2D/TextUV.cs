@@ -166,7 +166,8 @@ namespace Framework.Gui2D
 			// Mesh X is normalised by this length, so every glyph width is a fraction of the whole
 			// text.
 			float uvLen = GetUVLength(Text);	// assume it equals width.
-			float uvSpaceHeight = _spaceSize.y / mat.mainTexture.height;
+			// Line height in texture-width units, as uvLen is, so the glyph aspect holds on any texture.
+			float uvSpaceHeight = _spaceSize.y / mat.mainTexture.width;
 			// Keeps the glyph aspect: uvLen 0.25 over line height 0.05 at Y scale 1 gives width 5.
 			float transformWidth = uvLen / uvSpaceHeight * transform.localScale.y;
 
@@ -188,7 +189,7 @@ namespace Framework.Gui2D
 			                                   transform.localScale.y,
 			                                   transform.localScale.z);
 
-			// One quad slot per character; space slots stay zero and draw nothing.
+			// One quad slot per character; space and unknown-character slots stay zero and draw nothing.
 			int vertexCount = Text.Length;
 
 			Vector3[] vertices = new Vector3[vertexCount * 4];
@@ -206,8 +207,11 @@ namespace Framework.Gui2D
 					continue;
 				}
 				
-				// Unlike GetUVLength, a missing character here throws KeyNotFoundException.
-				Base.UVZone uv = _db[key];	// four uv point
+				// A character missing from the font draws nothing, as GetUVLength counts nothing for it.
+				Base.UVZone uv;	// four uv point
+				if(!_db.TryGetValue(key, out uv)) {
+					continue;
+				}
 				float width = uv.width / uvLen;
 
 				// zone
@@ -245,7 +249,8 @@ namespace Framework.Gui2D
 			mesh.uv = uvs;
 
 			
-			// Replaces the mesh on every redraw.
+			// Replaces the mesh on every redraw; the one it replaces is destroyed.
+			Destroy(gameObject.GetComponent<MeshFilter>().mesh);
 			gameObject.GetComponent<MeshFilter>().mesh = mesh;
 		}
 	}

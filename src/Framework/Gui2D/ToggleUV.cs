@@ -57,13 +57,14 @@ namespace Framework.Gui2D
 			mesh.normals = normals;
 			mesh.uv = saveUVZone.getUVPoints();
 			
+			Destroy(gameObject.GetComponent<MeshFilter>().mesh);
 			gameObject.GetComponent<MeshFilter>().mesh = mesh;
 		}
 		
 		
 		public void OnTouchUp(Vector3 touchInput)
 		{
-			// Touch flips state and redraws at once, unlike ButtonUV which only changes state.
+			// Touch flips state and redraws at once.
 			if(IsTouchTrigger) {
 				TurnOn = !TurnOn;
 				DrawUI();
