@@ -33,10 +33,8 @@ public class ControlManager : MonoBehaviour {
 	private static string TAG_BALL = "BALL";
 
 	void Awake() {
-		float height = Screen.height;
-		float width = Screen.width;
 		scrH = Camera.main.orthographicSize * 2f;
-		scrW = scrH * width / height;
+		scrW = scrH * Screen.width / Screen.height;
 		// The board is square and never wider than 10 world units, so on wide screens the side
 		// space stays empty.
 		boardSize = scrW > maxBoardSize ? maxBoardSize : scrW;

@@ -29,7 +29,7 @@ namespace Framework.Gui2D
 			float ScreenHeight = Camera.main.orthographicSize * 2;
 			// Width follows the screen aspect: size 5 on 1920x1080 gives height 10 and width about
 			// 17.78.
-			float ScreenWidth = ScreenHeight * (float)(Screen.width) / Screen.height;
+			float ScreenWidth = ScreenHeight * Screen.width / Screen.height;
 			// size of this object
 			float currentWidth = LookLeft && LookRight ? (ScreenWidth - Right - Left): transform.localScale.x;
 			float currentHeight = LookTop && LookBottom ? (ScreenHeight - Top - Bottom): transform.localScale.y;

@@ -108,8 +108,7 @@ namespace Framework.Gui2D
 				int width = int.Parse(charInfo[3]);
 				Base.ImageZone imageZone = new Base.ImageZone(baseKey, width, (int)_spaceSize.y);	// real imagezone
 				// A repeated character overwrites its earlier entry.
-				int indexOfchar = key;
-				_db[indexOfchar] = imageZone.getUVZone(mat);
+				_db[key] = imageZone.getUVZone(mat);
 			}
 
 			_isInit = true;
