@@ -51,6 +51,7 @@ namespace Framework.Gui2D
 			// UVs.
 			mesh.uv = imageZoneInfo.getUVPoints(mat);
 
+			Destroy (gameObject.GetComponent<MeshFilter> ().mesh);
 			gameObject.GetComponent<MeshFilter> ().mesh = mesh;
 		}
 	}
